@@ -1,0 +1,95 @@
+using System;
+using Microsoft.Office.Interop.Excel;
+using System.Data.SqlClient;
+using System.Data;
+
+namespace import_sales_opp_excal
+{
+    class Program
+    {
+        static void excel(string path, string dealerid)
+        {
+            int slot_no = 0;
+            string connectionString = "Data Source=db.example;User ID=<db-user>;password=<db-password>;Initial Catalog=etraxsales";
+            Microsoft.Office.Interop.Excel.Application excelApp = new Microsoft.Office.Interop.Excel.Application();
+            Workbook wb;
+            Worksheet ws;
+            wb = excelApp.Workbooks.Open(path, 0, true, 5, "", "", true, XlPlatform.xlWindows, "\t", false, false, 0, true, 1, 0);
+            ws = (Worksheet)wb.ActiveSheet;
+            int searchrow = 1;
+            object getcoloumA = 2;
+            object getcoloumB = 1;
+            object getcoloumA2 = 2;
+            try
+            {
+            // Row 1 is the header and data starts at row 2. This test reads the row index set on
+            // the previous pass, before it is advanced below.
+            while ((ws.Cells[getcoloumA2, getcoloumB].Value2) != null)
+            {
+                getcoloumA2 = 1 + searchrow;
+                string showroom_code = (ws.Cells[getcoloumA2, 1].Value2).ToString();
+                string emp_id = (ws.Cells[getcoloumA2, 2].Value2).ToString();
+                DateTime start_datetime = System.DateTime.FromOADate((Convert.ToDouble((ws.Cells[getcoloumA2, 3].Value2))));
+                string sale_amt = (ws.Cells[getcoloumA2, 4].Value2).ToString();
+                string getslot = (ws.Cells[getcoloumA2, 5].Value2).ToString();
+
+                // Cells holding only a date convert to midnight, so each row's first slot starts
+                // at 08:00 that day.
+                start_datetime = start_datetime.AddHours(8);
+
+                DateTime end_datetime = start_datetime;
+                end_datetime = end_datetime.AddMinutes(10);
+                double getamt = Convert.ToDouble(sale_amt);
+                // Slot counts above 32767 throw here. With zero slots the loop records nothing for
+                // the row.
+                int amtcalc = Convert.ToInt16(getslot);
+
+                // Worked example: 1000 with 4 slots gives 250 per slot, recorded as 08:00–08:10,
+                // 08:10–08:20, 08:20–08:30 and 08:30–08:40.
+                double getamtsplit = getamt / amtcalc;
+
+                // Each slot is sent on its own connection, so slots already sent stay in the
+                // database if a later one fails.
+                for (int i = 0; i < amtcalc; i++)
+                {
+                    SqlConnection con = new SqlConnection(connectionString);
+                    SqlCommand com = new SqlCommand("Update_Opp_Auto", con);
+                    com.CommandType = CommandType.StoredProcedure;
+                    com.Parameters.Add("@dealer_id", SqlDbType.VarChar).Value = dealerid;
+                    com.Parameters.Add("@showroom_id", SqlDbType.VarChar).Value = showroom_code;
+                    com.Parameters.Add("@emp_id", SqlDbType.VarChar).Value = emp_id;
+                    com.Parameters.Add("@opp_start_datetime", SqlDbType.VarChar).Value = start_datetime;
+                    com.Parameters.Add("@opp_end_datetime", SqlDbType.VarChar).Value = end_datetime;
+                    com.Parameters.Add("@sale_amt", SqlDbType.VarChar).Value = getamtsplit;
+                    // The slot index, 0 to slots minus 1, is passed as the customer id.
+                    com.Parameters.Add("@cust_id", SqlDbType.VarChar).Value = i.ToString();
+
+                    con.Open();
+
+                    int result = com.ExecuteNonQuery();
+                    con.Close();
+                    start_datetime = start_datetime.AddMinutes(10);
+                    end_datetime = end_datetime.AddMinutes(10);
+                }
+
+                slot_no = slot_no + amtcalc;
+                searchrow++;
+                }
+            }
+            catch (Exception ex)
+            {
+             // Any error ends the import, and the remaining rows are not read.
+             excelApp.Quit();
+             Console.WriteLine(ex.Message);
+            }
+        }
+        static void Main(string[] args)
+        {
+            IniFile ini = new IniFile(@"C:\Program Files\importTrax\config.ini");
+            // The Name key holds the dealer id and LOC holds the spreadsheet path.
+            string a = ini.IniReadValue("Info", "Name");
+            string b = ini.IniReadValue("Info", "LOC");
+            excel(b,a);
+        }
+    }
+}
