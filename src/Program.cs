@@ -22,9 +22,9 @@ namespace import_sales_opp_excal
             object getcoloumA2 = 2;
             try
             {
-            // Row 1 is the header and data starts at row 2. This test reads the row index set on
-            // the previous pass, before it is advanced below.
-            while ((ws.Cells[getcoloumA2, getcoloumB].Value2) != null)
+            // Row 1 is the header and data starts at row 2. This test reads the row about to be
+            // read, 1 + searchrow, so the import stops at the first empty row.
+            while ((ws.Cells[1 + searchrow, getcoloumB].Value2) != null)
             {
                 getcoloumA2 = 1 + searchrow;
                 string showroom_code = (ws.Cells[getcoloumA2, 1].Value2).ToString();
