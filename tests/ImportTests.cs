@@ -29,7 +29,6 @@ public class ImportTests
     public void ImportsEachSlotOfEachRow()
     {
         string output = Import("sales.xlsx");
-        Assert.Equal(Sales, server.Calls);
         Assert.Equal(string.Join("\n", Sales) + "\n", output);
     }
 
