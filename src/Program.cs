@@ -52,8 +52,8 @@ namespace import_sales_opp_excal
                 // database if a later one fails.
                 for (int i = 0; i < amtcalc; i++)
                 {
-                    SqlConnection con = new SqlConnection(connectionString);
-                    SqlCommand com = new SqlCommand("Update_Opp_Auto", con);
+                    using SqlConnection con = new SqlConnection(connectionString);
+                    using SqlCommand com = new SqlCommand("Update_Opp_Auto", con);
                     com.CommandType = CommandType.StoredProcedure;
                     com.Parameters.Add("@dealer_id", SqlDbType.VarChar).Value = dealerid;
                     com.Parameters.Add("@showroom_id", SqlDbType.VarChar).Value = showroom_code;
