@@ -79,9 +79,9 @@ namespace import_sales_opp_excal
             catch (Exception ex)
             {
              // Any error ends the import, and the remaining rows are not read.
-             excelApp.Quit();
              Console.WriteLine(ex.Message);
             }
+            excelApp.Quit();
         }
         static void Main(string[] args)
         {
