@@ -80,6 +80,7 @@ namespace import_sales_opp_excal
             {
              // Any error ends the import, and the remaining rows are not read.
              Console.WriteLine(ex.Message);
+             Environment.ExitCode = 1;
             }
             excelApp.Quit();
         }
