@@ -18,20 +18,20 @@ namespace import_sales_opp_excal
             ws = (Worksheet)wb.ActiveSheet;
             int searchrow = 1;
             object getcoloumA = 2;
-            object getcoloumB = 1;
-            object getcoloumA2 = 2;
+            object showroom_column = 1;
+            object row = 2;
             try
             {
             // Row 1 is the header and data starts at row 2. This test reads the row about to be
             // read, 1 + searchrow, so the import stops at the first empty row.
-            while ((ws.Cells[1 + searchrow, getcoloumB].Value2) != null)
+            while ((ws.Cells[1 + searchrow, showroom_column].Value2) != null)
             {
-                getcoloumA2 = 1 + searchrow;
-                string showroom_code = (ws.Cells[getcoloumA2, 1].Value2).ToString();
-                string emp_id = (ws.Cells[getcoloumA2, 2].Value2).ToString();
-                DateTime start_datetime = System.DateTime.FromOADate((Convert.ToDouble((ws.Cells[getcoloumA2, 3].Value2))));
-                string sale_amt = (ws.Cells[getcoloumA2, 4].Value2).ToString();
-                string getslot = (ws.Cells[getcoloumA2, 5].Value2).ToString();
+                row = 1 + searchrow;
+                string showroom_code = (ws.Cells[row, 1].Value2).ToString();
+                string emp_id = (ws.Cells[row, 2].Value2).ToString();
+                DateTime start_datetime = System.DateTime.FromOADate((Convert.ToDouble((ws.Cells[row, 3].Value2))));
+                string sale_amt = (ws.Cells[row, 4].Value2).ToString();
+                string getslot = (ws.Cells[row, 5].Value2).ToString();
 
                 // Cells holding only a date convert to midnight, so each row's first slot starts
                 // at 08:00 that day.
@@ -42,15 +42,15 @@ namespace import_sales_opp_excal
                 double getamt = Convert.ToDouble(sale_amt);
                 // Slot counts above 32767 throw here. With zero slots the loop records nothing for
                 // the row.
-                int amtcalc = Convert.ToInt16(getslot);
+                int slots = Convert.ToInt16(getslot);
 
                 // Worked example: 1000 with 4 slots gives 250 per slot, recorded as 08:00–08:10,
                 // 08:10–08:20, 08:20–08:30 and 08:30–08:40.
-                double getamtsplit = getamt / amtcalc;
+                double getamtsplit = getamt / slots;
 
                 // Each slot is sent on its own connection, so slots already sent stay in the
                 // database if a later one fails.
-                for (int i = 0; i < amtcalc; i++)
+                for (int i = 0; i < slots; i++)
                 {
                     using SqlConnection con = new SqlConnection(connectionString);
                     using SqlCommand com = new SqlCommand("Update_Opp_Auto", con);
@@ -72,7 +72,7 @@ namespace import_sales_opp_excal
                     end_datetime = end_datetime.AddMinutes(10);
                 }
 
-                slot_no = slot_no + amtcalc;
+                slot_no = slot_no + slots;
                 searchrow++;
                 }
             }
@@ -88,9 +88,9 @@ namespace import_sales_opp_excal
         {
             IniFile ini = new IniFile(@"C:\Program Files\importTrax\config.ini");
             // The Name key holds the dealer id and LOC holds the spreadsheet path.
-            string a = ini.IniReadValue("Info", "Name");
-            string b = ini.IniReadValue("Info", "LOC");
-            excel(b,a);
+            string dealerid = ini.IniReadValue("Info", "Name");
+            string path = ini.IniReadValue("Info", "LOC");
+            excel(path,dealerid);
         }
     }
 }
