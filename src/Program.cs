@@ -17,7 +17,6 @@ namespace import_sales_opp_excal
             wb = excelApp.Workbooks.Open(path, 0, true, 5, "", "", true, XlPlatform.xlWindows, "\t", false, false, 0, true, 1, 0);
             ws = (Worksheet)wb.ActiveSheet;
             int searchrow = 1;
-            object getcoloumA = 2;
             object showroom_column = 1;
             object row = 2;
             try
@@ -66,7 +65,7 @@ namespace import_sales_opp_excal
 
                     con.Open();
 
-                    int result = com.ExecuteNonQuery();
+                    com.ExecuteNonQuery();
                     con.Close();
                     start_datetime = start_datetime.AddMinutes(10);
                     end_datetime = end_datetime.AddMinutes(10);
