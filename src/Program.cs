@@ -26,7 +26,7 @@ namespace import_sales_opp_excal
             while ((ws.Cells[1 + searchrow, showroom_column].Value2) != null)
             {
                 row = 1 + searchrow;
-                string showroom_code = (ws.Cells[row, 1].Value2).ToString();
+                string showroom_code = (ws.Cells[row, showroom_column].Value2).ToString();
                 string emp_id = (ws.Cells[row, 2].Value2).ToString();
                 DateTime start_datetime = System.DateTime.FromOADate((Convert.ToDouble((ws.Cells[row, 3].Value2))));
                 string sale_amt = (ws.Cells[row, 4].Value2).ToString();
