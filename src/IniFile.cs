@@ -1,29 +1,21 @@
 using System.IO;
+using Microsoft.Extensions.Configuration;
 
 namespace import_sales_opp_excal
 {
-    // Reads an ini file as Windows does: names match in any case, values are trimmed.
+    // Reads an ini file: names match in any case, values are trimmed.
     class IniFile
     {
-        string path;
+        IConfiguration config;
 
         public IniFile(string INIPath)
         {
-            path = INIPath;
+            config = new ConfigurationBuilder().AddIniFile(Path.GetFullPath(INIPath)).Build();
         }
 
         public string IniReadValue(string Section, string Key)
         {
-            string section = null;
-            foreach (string line in File.ReadAllLines(path))
-            {
-                string[] pair = line.Split('=', 2);
-                if (line.Trim().StartsWith("["))
-                    section = line.Trim().Trim('[', ']').ToLower();
-                else if (pair.Length == 2 && section == Section.ToLower() && pair[0].Trim().ToLower() == Key.ToLower())
-                    return pair[1].Trim();
-            }
-            return "";
+            return config[Section + ":" + Key] ?? "";
         }
     }
 }
