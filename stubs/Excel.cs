@@ -13,7 +13,9 @@ namespace Microsoft.Office.Interop.Excel
     {
         public Workbooks Workbooks = new Workbooks();
 
-        public void Quit() { }
+        public void Quit()
+        {
+        }
     }
 
     public class Workbooks
@@ -22,21 +24,29 @@ namespace Microsoft.Office.Interop.Excel
         {
             Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
             List<object[]> rows = new List<object[]>();
-            using (IExcelDataReader reader = ExcelReaderFactory.CreateReader(File.OpenRead(Filename)))
-                while (reader.Read())
+            using IExcelDataReader reader = ExcelReaderFactory.CreateReader(File.OpenRead(Filename));
+            while (reader.Read())
+            {
+                object[] row = new object[reader.FieldCount];
+                for (int i = 0; i < row.Length; i++)
                 {
-                    object[] row = new object[reader.FieldCount];
-                    for (int i = 0; i < row.Length; i++)
-                        row[i] = reader.GetValue(i) is DateTime date ? date.ToOADate() : reader.GetValue(i);
-                    rows.Add(row);
+                    row[i] = reader.GetValue(i) is DateTime date ? date.ToOADate() : reader.GetValue(i);
                 }
+                rows.Add(row);
+            }
             return new Workbook { ActiveSheet = new Worksheet { Cells = new Range { rows = rows } } };
         }
     }
 
-    public class Workbook { public Worksheet ActiveSheet; }
+    public class Workbook
+    {
+        public Worksheet ActiveSheet;
+    }
 
-    public class Worksheet { public Range Cells; }
+    public class Worksheet
+    {
+        public Range Cells;
+    }
 
     public class Range
     {

@@ -8,9 +8,11 @@ public class ImportTests
 {
     static SqlServer.Server server = new SqlServer.Server();
 
-    static string Slot(string row, string day, int slot, string amount) =>
-        $"Update_Opp_Auto @dealer_id=D7 @showroom_id={row} @opp_start_datetime=01/{day}/2026 08:{slot}0:00"
-        + $" @opp_end_datetime=01/{day}/2026 08:{slot + 1}0:00 @sale_amt={amount} @cust_id={slot}";
+    static string Slot(string row, string day, int slot, string amount)
+    {
+        return $"Update_Opp_Auto @dealer_id=D7 @showroom_id={row} @opp_start_datetime=01/{day}/2026 08:{slot}0:00"
+            + $" @opp_end_datetime=01/{day}/2026 08:{slot + 1}0:00 @sale_amt={amount} @cust_id={slot}";
+    }
 
     static string[] Sales = { Slot("S1 @emp_id=E1", "15", 0, "2.5"), Slot("S1 @emp_id=E1", "15", 1, "2.5"), Slot("S3 @emp_id=1001", "17", 0, "30") };
 

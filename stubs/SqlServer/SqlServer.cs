@@ -69,7 +69,9 @@ namespace SqlServer
             }
             Console.WriteLine(line);
             lock (Calls)
+            {
                 Calls.Add(line);
+            }
             return "FE1000E0000100000000000000";
         }
 
